@@ -6,6 +6,7 @@ port=${TEST_PORT:-8090}
 base=http://127.0.0.1:$port/App_Master
 site=$(mktemp -d)
 cp -r src/. "$site"
+cp tests/state.aspx "$site/App_Master/"
 ./serve.sh "$site" "$port" > "$site.log" 2>&1 &
 server=$!
 trap 'kill $server; wait $server; rm -rf "$site" "$site.log"' EXIT
@@ -18,6 +19,15 @@ test_refuses_request_without_login_id() {
     [ "$(answer "$base/LineNotifyAuthorize.aspx?ID=&URL=x")" = "302
 /App_Master/HQ_LineNotify.aspx?Sel=HQ_LineNotify.aspx&State=您登入的帳號發生錯誤。" ] &&
     curl -sL "$base/LineNotifyAuthorize.aspx?URL=x" | grep -q '<p>您登入的帳號發生錯誤。</p>'
+}
+
+test_authorize_sends_browser_to_line_notify_with_state_that_reads_back() {
+    local page
+    page=$(curl -s -D - "$base/LineNotifyAuthorize.aspx?ID=alice&URL=http://127.0.0.1:$port/cb" | tr -d '\r')
+    local state=$(sed -n 's|^Location: https://notify-bot.line.me/oauth/authorize?response_type=code&client_id=YOUR_LINE_NOTIFY_CLIENT_ID&redirect_uri=http://127.0.0.1:'$port'/cb&scope=notify&state=||p' <<< "$page")
+    [ "$(head -1 <<< "$page")" = "HTTP/1.1 302 Found" ] && [ -n "$state" ] &&
+    grep -A1 '<title>' <<< "$page" | grep -q 'HQ LINE Notify' &&
+    [ "$(curl -s -G --data-urlencode "state=$state" "$base/state.aspx" | tr -d '\r\n')" = '{"id":"alice","client_id":"YOUR_LINE_NOTIFY_CLIENT_ID","type":"A"}' ]
 }
 
 passed=0 failed=0

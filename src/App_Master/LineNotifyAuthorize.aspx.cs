@@ -158,7 +158,7 @@ public class LineNotifyAuthorize : System.Web.UI.Page, System.Web.SessionState.I
                 RequestURL = RequestURL + "&scope=notify";
                 RequestURL = RequestURL + "&state=" + EncryptStr;
 
-                 Response.Redirect(RequestURL);
+                 Response.Redirect(RequestURL, false);
             }
             catch(Exception ex)
             {
