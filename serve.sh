@@ -29,7 +29,7 @@ http {
     }
 }
 CONF
-env -u DISPLAY fastcgi-mono-server4 /applications=/:$site/ /socket=tcp:127.0.0.1:$((port + 1)) &
+env -u DISPLAY fastcgi-mono-server4 "/applications=/:$site/" /socket=tcp:127.0.0.1:$((port + 1)) &
 mono=$!
 nginx -e "$run/error.log" -p "$run" -c "$run/nginx.conf" &
 web=$!
