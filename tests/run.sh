@@ -27,7 +27,7 @@ test_authorize_sends_browser_to_line_notify_with_state_that_reads_back() {
     local state=$(sed -n 's|^Location: https://notify-bot.line.me/oauth/authorize?response_type=code&client_id=YOUR_LINE_NOTIFY_CLIENT_ID&redirect_uri=http://127.0.0.1:'$port'/cb&scope=notify&state=||p' <<< "$page")
     [ "$(head -1 <<< "$page")" = "HTTP/1.1 302 Found" ] && [ -n "$state" ] &&
     grep -A1 '<title>' <<< "$page" | grep -q 'HQ LINE Notify' &&
-    [ "$(curl -s -G --data-urlencode "state=$state" "$base/state.aspx" | tr -d '\r\n')" = '{"id":"alice","client_id":"YOUR_LINE_NOTIFY_CLIENT_ID","type":"A"}' ]
+    [ "$(curl -s "$base/state.aspx?state=$state" | tr -d '\r\n')" = '{"id":"alice","client_id":"YOUR_LINE_NOTIFY_CLIENT_ID","type":"A"}' ]
 }
 
 passed=0 failed=0

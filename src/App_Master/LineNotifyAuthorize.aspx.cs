@@ -156,7 +156,7 @@ public class LineNotifyAuthorize : System.Web.UI.Page, System.Web.SessionState.I
                 RequestURL = RequestURL + "&client_id=" + "YOUR_LINE_NOTIFY_CLIENT_ID";
                 RequestURL = RequestURL + "&redirect_uri=" + strURL;
                 RequestURL = RequestURL + "&scope=notify";
-                RequestURL = RequestURL + "&state=" + EncryptStr;
+                RequestURL = RequestURL + "&state=" + HttpUtility.UrlEncode(EncryptStr);
 
                  Response.Redirect(RequestURL, false);
             }
