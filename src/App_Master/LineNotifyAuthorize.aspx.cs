@@ -107,14 +107,14 @@ public class LineNotifyAuthorize : System.Web.UI.Page, System.Web.SessionState.I
             AES.IV = byteIV;
             byte[] inputByteArray = Convert.FromBase64String(SourceStr);
 
-            using (MemoryStream msEncrypt = new MemoryStream())
+            using (MemoryStream msDecrypt = new MemoryStream())
             {
-                using (CryptoStream csEncrypt = new CryptoStream(msEncrypt, AES.CreateDecryptor(), CryptoStreamMode.Write))
+                using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, AES.CreateDecryptor(), CryptoStreamMode.Write))
                 {
-                    csEncrypt.Write(inputByteArray, 0, inputByteArray.Length);
-                    csEncrypt.FlushFinalBlock();
+                    csDecrypt.Write(inputByteArray, 0, inputByteArray.Length);
+                    csDecrypt.FlushFinalBlock();
 
-                    Data = System.Text.Encoding.UTF8.GetString(msEncrypt.ToArray());
+                    Data = System.Text.Encoding.UTF8.GetString(msDecrypt.ToArray());
                 }
             }
         }
